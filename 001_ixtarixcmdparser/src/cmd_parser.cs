@@ -91,11 +91,11 @@ namespace _ixtarix_cmd_parser
 			prop_dbdir = false;
 			cl_eccd_rndlen = 4;
 			pr_clear_pars = true;
+			cl_sessid = rdmInt(9999).ToString("D4");
 		}
 
 		~cmd_parser()
 		{
-			cl_sessid = rdmInt(9999).ToString("D4");
 		}
 
 		/// <summary>
@@ -329,6 +329,15 @@ namespace _ixtarix_cmd_parser
 
 		public void tf_note_del(string pin_tblmne, string pin_tblpk)
 		{
+			// removes the note that the record links to
+			CMD_ID = "danotes_sel_calling_tble";
+			set_par("tbl_name", cl_dic_tbldef[pin_tblmne].cl_dic_items["table"].ToString());
+			set_par("tbl_mne", pin_tblmne);
+			set_par("tbl_pk", pin_tblpk);
+			if (bld_execute_statement())
+			{
+				tf_note_del(pin_tblmne, pin_tblpk, ret_datarow_first()[0].ToString());
+			}
 		}
 
 		public void tf_note_del(string pin_tblmne, string pin_tblpk, string pin_danote0)
@@ -337,7 +346,7 @@ namespace _ixtarix_cmd_parser
 
 			// soft delete
 			CMD_ID = "danotes_del";
-			set_par("danote0", string.Empty);
+			set_par("danote0", pin_danote0);
 			bld_execute_statement();
 			CMD_ID = "danotes_upd_calling_tble";
 			set_par("tbl_name", cl_dic_tbldef[pin_tblmne].cl_dic_items["table"].ToString());
@@ -1618,7 +1627,7 @@ namespace _ixtarix_cmd_parser
 			string stm = string.Empty;
 			string tag;
 			string replacement = string.Empty;
-			int pos = 1;
+			int pos = 0;
 			int endpos = 1;
 			int taglen = 0;
 			cl_cmdstr = string.Empty;
@@ -1820,8 +1829,8 @@ namespace _ixtarix_cmd_parser
 			string end_code = cl_dic_datastore_conns[active_dataconnection].datastore.dbconnObj.code_parser.end_code;
 			for (int i = 1; i <= cl_dic_cmd_wherepar.Count; i++)
 			{
-				where = where + cl_dic_cmd_datapar[i].fld_name + "=";
-				where += format_op(cl_dic_cmd_datapar[i].data_type, cl_dic_cmd_datapar[i].data_value);
+				where = where + cl_dic_cmd_wherepar[i].fld_name + "=";
+				where += format_op(cl_dic_cmd_wherepar[i].data_type, cl_dic_cmd_wherepar[i].data_value);
 				if (cl_dic_cmd_wherepar[i].whr_oper != null)
 				{
 					where = where + "fld" + start_code;

@@ -164,10 +164,9 @@ namespace _ixtarix_cmd_parser
 
         public Boolean load_parser_command(String pin_cmdmne)
         {
-            if (datastore.dbconnObj.execute_sql_select(pin_cmdmne) == true)
+            if (datastore.dbconnObj.execute_sql_select(pin_cmdmne) == true && datastore.dbconnObj.ret_datatable.Rows.Count > 0)
             {
-                // Only the first row is kept, copied free of the shared table. An empty result
-                // throws here instead of returning false.
+                // Only the first row is kept, copied free of the shared table.
                 this.current_row = datastore.dbconnObj.ret_datatable.Copy().Rows[0];
             }
             else { 

@@ -30,9 +30,9 @@ namespace _ixtarix_cmd_parser
             object ret_obj = null;
             foreach (KeyValuePair<string,object> item in cl_dic_items)
             {
-                // A null value in cl_dic_items throws here; the first matching key is returned, so
+                // A null value just doesn't match; the first matching key is returned, so
                 // with duplicate values the result depends on enumeration order.
-                if(item.Value.Equals(pin_val))
+                if(Equals(item.Value, pin_val))
                 {
                     ret_obj = item.Key;
                     break;
@@ -47,10 +47,9 @@ namespace _ixtarix_cmd_parser
             object ret_obj = null;
             foreach (KeyValuePair<string, sub_dic> item in cl_dic_complex_items)
             {
-                // Throws KeyNotFoundException if any group lacks pin_element, and
-                // NullReferenceException if that element's value is null; groups are checked in
-                // dictionary enumeration order.
-                if (item.Value.getitem_obj(pin_element).Equals(pin_val))
+                // Throws KeyNotFoundException if any group lacks pin_element; a null value just
+                // doesn't match. Groups are checked in dictionary enumeration order.
+                if (Equals(item.Value.getitem_obj(pin_element), pin_val))
                 {
                     ret_obj = item.Key;
                     break;
@@ -90,15 +89,13 @@ namespace _ixtarix_cmd_parser
 
         public Int32 getitem_int32(string pin_key)
         {
-            // Direct unbox: a stored long or string throws InvalidCastException rather than
-            // converting.
-            return (Int32)cl_dic[pin_key];
+            // A stored long, double or numeric string is converted.
+            return Convert.ToInt32(cl_dic[pin_key]);
         }
 
         public double getitem_double(string pin_key)
         {
-            // Same rule as the int cast: an Int32 stored here does not unbox to double.
-            return (double)cl_dic[pin_key];
+            return Convert.ToDouble(cl_dic[pin_key]);
         }
 
         public Dictionary<string, sub_dic> getitem_dic(string pin_key)
@@ -146,7 +143,8 @@ namespace _ixtarix_cmd_parser
 
         public static bool ret_bool(string pin_bool)
         {
-            // Unlike sub_dic.ret_bool, null input throws here instead of returning false.
+            // As in sub_dic.ret_bool, null is false.
+            if (string.IsNullOrEmpty(pin_bool)) return false;
             switch (pin_bool.ToLower())
             {
                 case "1": return true;
