@@ -62,13 +62,24 @@ namespace cmd_parser_tests
 			return ds.dbconnObj.ret_datatable;
 		}
 
-		/// <summary>A parser on one database directly (connection MAIN, logging on it), its errors in errors.</summary>
-		public static cmd_parser open(string pin_class, string pin_cs, string pin_trklog = "1")
+		/// <summary>The values of the first column of a SQLite database's select, joined by commas.</summary>
+		public static string values(string pin_cs, string pin_sql)
+		{
+			List<string> vals = new List<string>();
+			foreach (DataRow row in read("SQLITE", pin_cs, pin_sql).Rows)
+			{
+				vals.Add(row[0].ToString());
+			}
+			return string.Join(",", vals);
+		}
+
+		/// <summary>A parser on one database directly (connection pin_mne, logging on it unless pin_trklog is "0"), its errors in errors.</summary>
+		public static cmd_parser open(string pin_class, string pin_cs, string pin_trklog = "1", string pin_mne = "MAIN")
 		{
 			cmd_parser parser = new cmd_parser();
 			errors.Clear();
 			parser.lib_error_del += (pin_msg, pin_clsapp) => errors.Add(pin_clsapp + " " + pin_msg);
-			Assert.True(parser.init(pin_class, "<conn_string>" + pin_cs + "</conn_string>", "MAIN", "1", pin_trklog));
+			Assert.True(parser.init(pin_class, "<conn_string>" + pin_cs + "</conn_string>", pin_mne, "1", pin_trklog));
 			return parser;
 		}
 

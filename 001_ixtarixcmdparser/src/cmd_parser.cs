@@ -513,12 +513,12 @@ namespace _ixtarix_cmd_parser
 					}
 					if (cl_trklogdb == "!NS!")
 					{
+						// no tracking database set to default
+						cl_tracklog = false;
 						event_raise_err("DATABASE ERROR:" + Environment.NewLine +
 							" Cannot log into connection : " + Environment.NewLine +
 							active_dataconnection + Environment.NewLine +
 							"No default logging database set");
-						// no tracking database set to default
-						cl_tracklog = false;
 					}
 				}
 			}
@@ -1889,6 +1889,7 @@ namespace _ixtarix_cmd_parser
 						execute_connection_cmd(cl_dic_after[i]);
 					}
 				}
+				cl_dic_after.Clear();
 			}
 		}
 
