@@ -103,6 +103,7 @@ namespace cmd_parser_tests
 			Assert.False(parser.CONpp_open("NONE"));
 			parser.CMD_ID_chngconns("SECOND", "cust_sel");
 			Assert.Equal("Zoe", parser.dlookup_recs());
+			parser.datastore_open_connection_temp("SECOND");
 			parser.datastore_open_connection("FIRST");
 			parser.datastore_open_loadcmds();
 			parser.dbcon_close("FIRST");

@@ -12,10 +12,6 @@ if [ -n "$missing" ]; then
 fi
 
 cluster=$(pg_lsclusters --no-header | head -n 1)
-if [ -z "$cluster" ]; then
-	pg_createcluster 15 main
-	cluster=$(pg_lsclusters --no-header | head -n 1)
-fi
 read -r pg_version pg_name pg_port _ <<<"$cluster"
 pg_lsclusters --no-header | grep -q online || pg_ctlcluster "$pg_version" "$pg_name" start
 su postgres -c "psql -q -c \"alter role postgres password 'postgres'\""
