@@ -72,6 +72,10 @@ namespace connection_classes
 			return new NpgsqlConnection(pin_connstr);
 		}
 
+		/// <summary>
+		/// Runs pin_sql on the postgres database of the same server: @db_name is this database's name as a
+		/// parameter, &lt;db&gt; its quoted identifier (create and drop database take no parameter).
+		/// </summary>
 		private object on_server(string pin_sql)
 		{
 			NpgsqlConnectionStringBuilder builder = new NpgsqlConnectionStringBuilder(conn_string);
