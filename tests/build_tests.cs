@@ -50,7 +50,6 @@ namespace cmd_parser_tests
 			Assert.Equal(15, parts[2].Length);
 			Assert.Equal(20, parts[3].Length);
 		}
-	
 
 		[Fact]
 		public void insert_update_and_where_lists()
