@@ -39,6 +39,14 @@ namespace cmd_parser_tests
 			parser.tracking_clear();
 			Assert.Equal("", values(log, "select sytrlo_mne from sy_trk_log"));
 
+			// logging off stays off while the window still tracks
+			parser.tracklog = false;
+			Assert.False(parser.tracklog);
+			parser.CMD_ID = "cust_sel";
+			parser.bld_execute_statement();
+			Assert.Equal(2, tracked.Count);
+			Assert.Equal("", values(log, "select sytrlo_mne from sy_trk_log"));
+
 			// no logging connection: an error, and nothing logged
 			cmd_parser unlogged = open("SQLITE", log, "0");
 			Assert.Contains("No default logging database set", Assert.Single(errors));

@@ -409,7 +409,7 @@ namespace _ixtarix_cmd_parser
 		public bool tracklog
 		{
 			get { return cl_tracklog; }
-			set { cl_tracklog = value; check_tracking(); tracking_setdbcon(); }
+			set { cl_tracklog = value; check_tracking(); if (value) tracking_setdbcon(); }
 		}
 
 		public bool tracklog_specfic
