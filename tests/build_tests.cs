@@ -15,7 +15,7 @@ namespace cmd_parser_tests
 		{
 			string cs = fresh_db("SQLITE", "build", "",
 				"all", "SEL", "<par:stm> <par:a:txt> <par:b:nbr> <par:c:tnl>,<par:d:tnl> <par:e:dte> <par:f:abs> <par:g:str> <par:h:chr> <par:i:txt> <par:001:txt> <par:002> <par:zz:txt>", "0",
-				"cmds", "SEL", "<cmd:now>|<cmd:date>|<cmd:newpk>|<cmd:neweccd>", "0");
+				"cmds", "SEL", "<cmd:now>|<cmd:date>|<cmd:newpk>|<cmd:neweccd><pre:x><pst:y>", "0");
 			cmd_parser parser = open("SQLITE", cs);
 			string built = "select 'O''Neil' 12 = 'x', is null  '2024-01-31' a+b 's' 'c' null 'p1' p2 <par:zz:txt>";
 			parser.CMD_ID = "all";
@@ -85,7 +85,8 @@ namespace cmd_parser_tests
 		{
 			string cs = fresh_db("SQLITE", "lookup", cust_sql,
 				"name", "SEL", "select cust_name from cust where cust0 = <par:pk:txt>", "0",
-				"count", "SEL", "select count(*) from cust", "0");
+				"count", "SEL", "select count(*) from cust", "0",
+				"eccd", "SEL", "select cust_eccd from cust", "0");
 			cmd_parser parser = open("SQLITE", cs);
 			parser.CMD_ID = "name";
 			parser.set_par("pk", "2");
@@ -95,6 +96,7 @@ namespace cmd_parser_tests
 			Assert.Null(parser.dlookup_recs());
 			Assert.Equal(0, parser.ret_nbr_recs);
 			Assert.Equal("2", parser.dlookup_recs("count"));
+			Assert.Null(parser.dlookup_recs("eccd"));
 			parser.CMD_ID = "name";
 			parser.set_par("pk", "1");
 			Assert.True(parser.dlookup_rec_wco("RC=1"));
@@ -151,6 +153,9 @@ namespace cmd_parser_tests
 			Assert.Equal("Bob", parser.ret_datarow_first()[0]);
 			Assert.True(parser.CMD_ID_set("late"));
 			Assert.False(parser.CMD_ID_set("no_such_id"));
+			errors.Clear();
+			parser.CMD_ID = "no_such_id";
+			Assert.Contains("no_such_id", Assert.Single(errors));
 		}
 
 		[Fact]

@@ -58,6 +58,12 @@ namespace cmd_parser_tests
 			Assert.True(parser.cmdpar_active);
 			Assert.Equal(cs, parser.db_get_settings("MAIN", "CONN_STRING"));
 			Assert.Equal("Ann", parser.dlookup_recs("cust_sel"));
+			// a BSON connection reads its command statement from bsonexe.cde
+			File.WriteAllText("bsonexe.cde", "select sycmcm0, cmdp_id, cmdp_class, cmdp_cmd, track from sy_cmdp_cmds");
+			cmd_parser bson = new cmd_parser();
+			Assert.True(bson.init("SQLITE", "<conn_string>" + cs + "</conn_string><db_type>BSON</db_type>", "MAIN", "1", "1"));
+			Assert.Equal("BSON", bson.db_get_settings("MAIN", "DB_TYPE"));
+			Assert.Equal("Ann", bson.dlookup_recs("cust_sel"));
 		}
 
 		[Fact]
@@ -73,7 +79,7 @@ namespace cmd_parser_tests
 			Assert.False(parser.bld_execute_statement("cust_upd", new Dictionary<string, string> { { "name", "X" }, { "pk", "9" } }));
 			Assert.False(parser.cmd_processed);
 			parser.CMD_ID = "cust_scr";
-			parser.bld_execute_statement();
+			Assert.True(parser.bld_execute_statement());
 			Assert.True(parser.cmd_processed);
 			parser.CMD_ID = "cust_sel";
 			Assert.Equal(4, parser.bld_execute_statement_reccount());

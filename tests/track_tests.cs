@@ -113,9 +113,12 @@ namespace cmd_parser_tests
 			string cs = fresh_db("SQLITE", "logact", "");
 			cmd_parser parser = open("SQLITE", cs, "1", "DATA_DB");
 			Assert.False(parser.db_chk_conn("LOG_DB"));
+			parser.log_activety = false;
 			parser.log_activety = true;
 			Assert.True(parser.log_activety);
 			Assert.Equal(cs, parser.db_get_settings("LOG_DB", "CONN_STRING"));
+			parser.log_activety = false;
+			Assert.False(parser.db_chk_conn("LOG_DB"));
 		}
 	}
 }

@@ -680,9 +680,9 @@ namespace _ixtarix_cmd_parser
 							event_raise_err("SQL COMMAND ID : Command could not be found - " + active_dataconnection + " : " + value);
 						}
 					}
-					else
+					else if (!cl_dic_datastore_conns[active_dataconnection].load_parser_command("select sy_cmdp_cmds.* from sy_cmdp_cmds where cmdp_id ='" + chk_txt(value) + "'"))
 					{
-						cl_dic_datastore_conns[active_dataconnection].load_parser_command("select sy_cmdp_cmds.* from sy_cmdp_cmds where cmdp_id ='" + chk_txt(value) + "'");
+						event_raise_err("SQL COMMAND ID : Command could not be found - " + active_dataconnection + " : " + value);
 					}
 				}
 			}
@@ -852,7 +852,7 @@ namespace _ixtarix_cmd_parser
 			{
 				object return_cell = ret_datatable.Rows[0].Field<object>(0);
 
-				return return_cell.ToString();
+				return return_cell?.ToString();
 			}
 			else { return null; }
 		}
@@ -870,7 +870,7 @@ namespace _ixtarix_cmd_parser
 			{
 				object return_cell = ret_datatable.Rows[0].Field<object>(0);
 
-				return return_cell.ToString();
+				return return_cell?.ToString();
 			}
 			else { return null; }
 		}
@@ -1024,7 +1024,7 @@ namespace _ixtarix_cmd_parser
 			active_dataconnection = pin_db_con;
 			bool ret = execute_datastring(pin_cmd_StmClass, pin_cmd_Statement);
 			active_dataconnection = acon;
-			if (ret & ret_nbr_recs == 0)
+			if (ret & ret_nbr_recs == 0 & pin_cmd_StmClass != "SCR")
 			{
 				ret = false;
 			}
@@ -1444,8 +1444,9 @@ namespace _ixtarix_cmd_parser
 						item.Value.open_connection();
 						ds_loadcmds(item.Key);
 					}
-					catch
+					catch (Exception ex)
 					{
+						event_raise_err("SQL COMMANDS : Commands could not be loaded - " + item.Key + " : " + ex.Message);
 					}
 				}
 				if (item.Value.conn_open_onload && !item.Value.conn_open) item.Value.datastore.dbcon_close();
@@ -1468,7 +1469,7 @@ namespace _ixtarix_cmd_parser
 							break;
 						case "BSON":
 							if (!System.IO.File.Exists("bsonexe_conn.cde")) return false;
-							conn.conn_cmdblder = System.IO.File.ReadAllText("bsonexeconnections.cde");
+							conn.conn_cmdblder = System.IO.File.ReadAllText("bsonexe_conn.cde");
 							break;
 					}
 				}
@@ -1482,7 +1483,7 @@ namespace _ixtarix_cmd_parser
 							break;
 						case "BSON":
 							if (!System.IO.File.Exists("bsonexe.cde")) return false;
-							conn.conn_cmdblder = System.IO.File.ReadAllText("bsonexeconnections.cde");
+							conn.conn_cmdblder = System.IO.File.ReadAllText("bsonexe.cde");
 							break;
 					}
 				}
@@ -1505,7 +1506,7 @@ namespace _ixtarix_cmd_parser
 			}
 			active_dataconnection = pin_ds_conn;
 			cl_dic_datastore_conns[pin_ds_conn].datastore.setdbconn(pin_db_class);
-			if (cl_dic_datastore_conns[pin_ds_conn].datastore.dbconnObj.dbsettings.get_dbconn_setting("DATA_FORMATTING") == "1")
+			if (cl_dic_datastore_conns[pin_ds_conn].datastore.dbconnObj.dbsettings.get_dbconn_setting("DATA_FORMATTING") == "0")
 			{
 				cl_format_data = false;
 			}
@@ -1639,6 +1640,7 @@ namespace _ixtarix_cmd_parser
 					endpos = stm.IndexOf('>', pos);
 					taglen = endpos - pos + 1;
 					tag = stm.Substring(pos, taglen);
+					replacement = string.Empty;
 					switch (stm.Substring(pos + 1, 4).ToLower())
 					{
 						case "par:":
@@ -2136,8 +2138,9 @@ namespace _ixtarix_cmd_parser
 				else
 				{
 					// turn logging off.
-					if (cl_dic_datastore_conns["LOG_DB"] != null)
+					if (cl_dic_datastore_conns.ContainsKey("LOG_DB"))
 					{
+						cl_dic_datastore_conns.Remove("LOG_DB");
 					}
 				}
 			}

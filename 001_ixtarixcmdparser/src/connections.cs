@@ -144,7 +144,7 @@ namespace _ixtarix_cmd_parser
         {
             datastore.setdbconn(conn_class);
 
-            if (datastore.dbconnObj.dbsettings.get_dbconn_setting("DATA_FORMATTING") == "1")
+            if (datastore.dbconnObj.dbsettings.get_dbconn_setting("DATA_FORMATTING") == "0")
             {
                 format_data = false;
             }
