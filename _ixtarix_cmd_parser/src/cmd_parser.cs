@@ -387,9 +387,9 @@ namespace _ixtarix_cmd_parser
 		public bool tf_delete_rec(string pin_tblmne, string pin_pk)
 		{
 			string where_pk = " where " + pin_tblmne + "0 = '" + chk_txt(pin_pk) + "'";
-			string exestmgnt = "delete from " + cl_dic_tbldef[pin_tblmne].cl_dic_items["table"].ToString() + where_pk;
+			string exestm = "delete from " + cl_dic_tbldef[pin_tblmne].cl_dic_items["table"].ToString() + where_pk;
 			cl_cmdid = "TF Delete";
-			return execute_datastring("IUD", exestmgnt);
+			return execute_datastring("IUD", exestm);
 		}
 		#endregion
 
@@ -675,7 +675,7 @@ namespace _ixtarix_cmd_parser
 
 					if (flg_sqlcmds_internal)
 					{
-						if (!cl_dic_datastore_conns[active_dataconnection].fine_cmdp_id(value))
+						if (!cl_dic_datastore_conns[active_dataconnection].find_cmdp_id(value))
 						{
 							event_raise_err("SQL COMMAND ID : Command could not be found - " + active_dataconnection + " : " + value);
 						}
@@ -704,7 +704,7 @@ namespace _ixtarix_cmd_parser
 
 			if (flg_sqlcmds_internal)
 			{
-				if (!cl_dic_datastore_conns[active_dataconnection].fine_cmdp_id(pin_cmdid))
+				if (!cl_dic_datastore_conns[active_dataconnection].find_cmdp_id(pin_cmdid))
 				{
 					event_raise_err("SQL COMMAND ID : Command could not be found - " + active_dataconnection + " : " + pin_cmdid);
 					return false;
@@ -1143,14 +1143,14 @@ namespace _ixtarix_cmd_parser
 		public void set_insdatapar(string pin_fldname, string pin_datavalue, string pin_datatype, string pin_orderby)
 		{
 			// Insert and update parameters
-			inspar_cl dataset = new inspar_cl();
-			int databasect = cl_dic_cmd_datapar.Count + 1;
-			dataset.fld_name = pin_fldname;
-			dataset.data_value = pin_datavalue;
-			dataset.data_type = pin_datatype;
-			dataset.oderby = pin_orderby;
+			inspar_cl inspar = new inspar_cl();
+			int parnbr = cl_dic_cmd_datapar.Count + 1;
+			inspar.fld_name = pin_fldname;
+			inspar.data_value = pin_datavalue;
+			inspar.data_type = pin_datatype;
+			inspar.orderby = pin_orderby;
 
-			cl_dic_cmd_datapar.Add(databasect, dataset);
+			cl_dic_cmd_datapar.Add(parnbr, inspar);
 		}
 
 		/// <summary>
@@ -1162,14 +1162,14 @@ namespace _ixtarix_cmd_parser
 		public void set_inswherepar(string pin_fldname, string pin_datavalue, string pin_datatype, string pin_logic_operator)
 		{
 			// where parameters need to be entered in sequence.
-			inspar_cl dataset = new inspar_cl();
-			int databasect = cl_dic_cmd_wherepar.Count + 1;
-			dataset.fld_name = pin_fldname;
-			dataset.data_value = pin_datavalue;
-			dataset.data_type = pin_datatype;
-			dataset.whr_oper = pin_logic_operator.ToLower();
+			inspar_cl inspar = new inspar_cl();
+			int parnbr = cl_dic_cmd_wherepar.Count + 1;
+			inspar.fld_name = pin_fldname;
+			inspar.data_value = pin_datavalue;
+			inspar.data_type = pin_datatype;
+			inspar.whr_oper = pin_logic_operator.ToLower();
 
-			cl_dic_cmd_wherepar.Add(databasect, dataset);
+			cl_dic_cmd_wherepar.Add(parnbr, inspar);
 		}
 
 		#endregion
@@ -1818,7 +1818,7 @@ namespace _ixtarix_cmd_parser
 				fields = fields + "fldname" + start_code + cl_dic_cmd_datapar[i].fld_name + end_code;
 				fields = fields + "datavalue" + start_code + cl_dic_cmd_datapar[i].data_value + end_code;
 				fields = fields + "datatype" + start_code + cl_dic_cmd_datapar[i].data_type + end_code;
-				fields = fields + "orderby" + start_code + cl_dic_cmd_datapar[i].oderby + end_code;
+				fields = fields + "orderby" + start_code + cl_dic_cmd_datapar[i].orderby + end_code;
 				fields = fields + end_code + "fld";
 			}
 			return fields;

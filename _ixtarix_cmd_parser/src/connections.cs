@@ -80,7 +80,7 @@ namespace _ixtarix_cmd_parser
         /* -----------------------------
         External method to locate the row for specified cmdp_id
         ----------------------------- */
-        public Boolean fine_cmdp_id(String pin_cmdp_id)
+        public Boolean find_cmdp_id(String pin_cmdp_id)
         {
             try {
                 // A quote in the ID is doubled so it cannot end the filter literal, and null is
@@ -124,14 +124,14 @@ namespace _ixtarix_cmd_parser
 
         public void set_datastore_cmds_pk()
         {
-            DataColumn[] used_policy_key = new DataColumn[1];
+            DataColumn[] cmds_key = new DataColumn[1];
             // The result is copied because the shared ret_datatable is cleared just below and
             // reused by the next select.
             datastore_cmds = datastore.dbconnObj.ret_datatable.Copy();
 
-            used_policy_key[0] = datastore_cmds.Columns["cmdp_id"];
+            cmds_key[0] = datastore_cmds.Columns["cmdp_id"];
             // Setting the key throws if any cmdp_id is null or duplicated in the loaded rows.
-            datastore_cmds.PrimaryKey = used_policy_key;
+            datastore_cmds.PrimaryKey = cmds_key;
 
             datastore.dbconnObj.ret_datatable.Clear();
 
@@ -162,9 +162,9 @@ namespace _ixtarix_cmd_parser
             }
         }
 
-        public Boolean load_parser_command(String pin_cmdmne)
+        public Boolean load_parser_command(String pin_sql)
         {
-            if (datastore.dbconnObj.execute_sql_select(pin_cmdmne) == true && datastore.dbconnObj.ret_datatable.Rows.Count > 0)
+            if (datastore.dbconnObj.execute_sql_select(pin_sql) == true && datastore.dbconnObj.ret_datatable.Rows.Count > 0)
             {
                 // Only the first row is kept, copied free of the shared table.
                 this.current_row = datastore.dbconnObj.ret_datatable.Copy().Rows[0];

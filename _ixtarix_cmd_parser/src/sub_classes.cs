@@ -10,7 +10,7 @@ namespace _ixtarix_cmd_parser
         public string data_value { get; set; }
         public string whr_oper { get; set; }
 
-        public string oderby { get; set; }
+        public string orderby { get; set; }
     }
 
     // non contiene dati globali
@@ -179,6 +179,6 @@ namespace _ixtarix_cmd_parser
     }
 
 
-    public delegate void error_delg(string pin_val, bool pinclsapp);
+    public delegate void error_delg(string pin_val, bool pin_clsapp);
     public delegate void track_delg(string pin_val);
 }
