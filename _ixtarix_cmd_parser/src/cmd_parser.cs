@@ -556,7 +556,7 @@ namespace _ixtarix_cmd_parser
 			if (cl_tracklog)
 			{
 				tracking_ins_rec("ERR-DB", "NA", pin_evntmsg);
-			}	else	{}
+			}
 			if (lib_error_del != null)
 			{
 				lib_error_del(pin_evntmsg, true);
@@ -578,7 +578,7 @@ namespace _ixtarix_cmd_parser
 			}
 		}
 		/// <summary>
-		/// Get retrieststen
+		/// Returns the tables (TBL) or the columns of the tables (COLTBL) of the active connection; null when the command fails.
 		/// </summary>
 		/// <param name="pin_info"></param>
 		/// <returns></returns>
@@ -667,8 +667,7 @@ namespace _ixtarix_cmd_parser
 			set
 			{
 				cl_cmdid = value;
-				if (String.IsNullOrEmpty(cl_cmdid)) { }
-				else
+				if (!String.IsNullOrEmpty(cl_cmdid))
 				{
 					reset_cmd_parameters();
 					Execute_Statement = null;
@@ -801,31 +800,16 @@ namespace _ixtarix_cmd_parser
 			{
 				pin_formatOfImage = System.Drawing.Imaging.ImageFormat.Png;
 			}
-			try
+			using (System.IO.MemoryStream ms = new System.IO.MemoryStream())
 			{
-				using (System.IO.MemoryStream ms = new System.IO.MemoryStream())
-				{
-					pin_image.Save(ms, pin_formatOfImage);
-					cl_bin_data = ms.ToArray();
-				}
-			}
-			catch (System.Exception)
-			{
-				throw;
+				pin_image.Save(ms, pin_formatOfImage);
+				cl_bin_data = ms.ToArray();
 			}
 		}
 
 		public void binary_ins(System.IO.MemoryStream pin_ms)
 		{
-			try
-			{
-				cl_bin_data = pin_ms.ToArray();
-
-			}
-			catch (System.Exception)
-			{
-				throw;
-			}
+			cl_bin_data = pin_ms.ToArray();
 		}
 
 		/// <summary>
@@ -850,9 +834,7 @@ namespace _ixtarix_cmd_parser
 			bld_cmd_statement(Base_Statement);
 			if (dlookup_recs("RC>0", cl_cmdstr))
 			{
-				object return_cell = ret_datatable.Rows[0].Field<object>(0);
-
-				return return_cell?.ToString();
+				return ret_datatable.Rows[0].Field<object>(0)?.ToString();
 			}
 			else { return null; }
 		}
@@ -868,9 +850,7 @@ namespace _ixtarix_cmd_parser
 			bld_cmd_statement(Base_Statement);
 			if (dlookup_recs("RC>0", cl_cmdstr))
 			{
-				object return_cell = ret_datatable.Rows[0].Field<object>(0);
-
-				return return_cell?.ToString();
+				return ret_datatable.Rows[0].Field<object>(0)?.ToString();
 			}
 			else { return null; }
 		}
@@ -1040,9 +1020,7 @@ namespace _ixtarix_cmd_parser
 		public bool bld_execute_statement_on_activeconn(string pin_cmd_StmClass, string pin_cmd_Statement)
 		{
 			Execute_Statement = pin_cmd_Statement;
-			bool ret = execute_datastring(pin_cmd_StmClass, pin_cmd_Statement);
-			return ret;
-			
+			return execute_datastring(pin_cmd_StmClass, pin_cmd_Statement);
 		}
 
 		/// <summary>
@@ -1553,7 +1531,7 @@ namespace _ixtarix_cmd_parser
 				case "IUD":
 					if (cl_dic_datastore_conns[active_dataconnection].datastore.dbconnObj.execute_sql_InsUpdDel(pin_ex_datastr))
 					{
-						ret_nbr_recs = (int)cl_dic_datastore_conns[active_dataconnection].datastore.dbconnObj.records_affected;
+						ret_nbr_recs = cl_dic_datastore_conns[active_dataconnection].datastore.dbconnObj.records_affected;
 						if (ret_nbr_recs == 0)
 						{
 							ret = false;
@@ -1580,7 +1558,7 @@ namespace _ixtarix_cmd_parser
 					cl_dic_datastore_conns[active_dataconnection].datastore.dbconnObj.bin_data = cl_bin_data;
 					if (cl_dic_datastore_conns[active_dataconnection].datastore.dbconnObj.execute_sql_image_set(pin_ex_datastr))
 					{
-						ret_nbr_recs = (int)cl_dic_datastore_conns[active_dataconnection].datastore.dbconnObj.records_affected;
+						ret_nbr_recs = cl_dic_datastore_conns[active_dataconnection].datastore.dbconnObj.records_affected;
 					}
 					else
 					{
@@ -1591,7 +1569,7 @@ namespace _ixtarix_cmd_parser
 				case "BSL":
 					if (cl_dic_datastore_conns[active_dataconnection].datastore.dbconnObj.execute_sql_image_get(pin_ex_datastr))
 					{
-						ret_nbr_recs = (int)cl_dic_datastore_conns[active_dataconnection].datastore.dbconnObj.records_affected;
+						ret_nbr_recs = cl_dic_datastore_conns[active_dataconnection].datastore.dbconnObj.records_affected;
 						cl_bin_data = cl_dic_datastore_conns[active_dataconnection].datastore.dbconnObj.bin_data;
 					}
 					else
@@ -1874,9 +1852,7 @@ namespace _ixtarix_cmd_parser
 
 		private void add_to_after(string pin_item)
 		{
-			int itemnbr = cl_dic_after.Count;
-			itemnbr++;
-			cl_dic_after.Add(itemnbr, pin_item);
+			cl_dic_after.Add(cl_dic_after.Count + 1, pin_item);
 		}
 
 		private void process_after()
@@ -1916,8 +1892,7 @@ namespace _ixtarix_cmd_parser
 			{
 				return pin_chkstr;
 			}
-			string checkedstr = pin_chkstr.Replace("'", "''");
-			return checkedstr;
+			return pin_chkstr.Replace("'", "''");
 		}
 
 		private void clear_cmd_dics()
